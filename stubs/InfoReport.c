@@ -1,4 +1,4 @@
-/* Stand-in for the native InfoReport.dll, which is Windows-only and not to be had here:
+/* Stand-in for the Windows-only InfoReport.dll:
    appends each report to the file named by INFOREPORT_OUTBOX, else InfoReport.txt. */
 #include <stdio.h>
 #include <stdlib.h>
