@@ -35,6 +35,7 @@ namespace FeedBackReport
             GCHandle handleAMail = GCHandle.Alloc(biAMail, GCHandleType.Pinned);
             IntPtr intPtrAMail = handleAMail.AddrOfPinnedObject();
 
+            bool returned = false;
             try
             {
 
@@ -42,6 +43,7 @@ namespace FeedBackReport
                 // failure. The callback runs inside the try, so an exception it throws is also
                 // swallowed and returns -1.
                 int result = SendInfoReport(intPtr, intPtrAMail, intPtrContent, System.IntPtr.Zero);
+                returned = true;
                 if (result != 0)
                 {
                     callback(false, null);
@@ -51,9 +53,11 @@ namespace FeedBackReport
                     callback(true, null);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // The callback is not invoked on this path.
+                // Only the native call's exception reaches the callback.
+                if (!returned)
+                    try { callback(false, ex); } catch (Exception) { }
                 return -1;
             }
             finally

@@ -38,4 +38,16 @@ public class SendReportTests
         Assert.Equal(-1, Send(Path.GetTempFileName(), (ok, error) => { called = true; throw new InvalidOperationException(); }));
         Assert.True(called);
     }
+
+    [Fact]
+    public void MissingLibraryReachesCallback()
+    {
+        string copy = Path.GetTempFileName();
+        File.Copy(typeof(ReportInfo).Assembly.Location, copy, true);
+        var library = System.Reflection.Assembly.LoadFile(copy);
+        Exception error = null;
+        library.GetType("FeedBackReport.InfoReportDll").GetMethod("SendReport").Invoke(null, new object[]
+            { Activator.CreateInstance(library.GetType("FeedBackReport.ReportInfo")), (Action<bool, Exception>)((ok, e) => error = e) });
+        Assert.IsType<DllNotFoundException>(error);
+    }
 }
