@@ -42,7 +42,7 @@ namespace FeedBackReport
                 // Only a zero result reports success to the callback; any other value reports
                 // failure. The callback runs inside the try, so an exception it throws is also
                 // swallowed and returns -1.
-                int result = SendInfoReport(intPtr, intPtrAMail, intPtrContent, System.IntPtr.Zero);
+                int result = SendInfoReport(intPtr, intPtrAMail, intPtrContent, IntPtr.Zero);
                 returned = true;
                 if (result != 0)
                 {
