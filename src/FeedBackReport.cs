@@ -48,7 +48,7 @@ namespace FeedBackReport
                 {
                     callback(false, null);
                 }
-                else if (result == 0)
+                else
                 {
                     callback(true, null);
                 }
