@@ -21,10 +21,10 @@ namespace FeedBackReport
 
             // The explicit "\0" terminates each UTF-8 buffer, because the native side receives
             // bare pointers with no length.
-            byte[] biArray = Encoding.UTF8.GetBytes("iCareFone Cleaner" + "\0");
+            byte[] bproduct = Encoding.UTF8.GetBytes("iCareFone Cleaner" + "\0");
             // Each buffer stays pinned for the duration of the native call so its address cannot
             // move; the finally block frees all three handles whether the call succeeds or throws.
-            GCHandle handle = GCHandle.Alloc(biArray, GCHandleType.Pinned);
+            GCHandle handle = GCHandle.Alloc(bproduct, GCHandleType.Pinned);
             IntPtr intPtr = handle.AddrOfPinnedObject();
 
             byte[] bcontent = Encoding.UTF8.GetBytes(str + "\0");
